@@ -1,0 +1,36 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LingoListUI : MonoBehaviour
+{
+    [SerializeField]
+    LingoButtonUI gtb;
+
+    [SerializeField]
+    Button.ButtonClickedEvent OnClick;
+
+    [SerializeField]
+    int buttonCount = 1;
+
+    public void Toggle()
+    {
+        if (!gameObject.activeInHierarchy)
+        {
+            // The template becomes entry 0; like the game list, buttonCount persists and stops
+            // duplicate buttons on reopening.
+            gtb.SetId(Settings.Languages()[0].name, 0);
+            while (buttonCount < Settings.Languages().Length)
+            {
+                LingoButtonUI gg = Instantiate(gtb,
+                    gtb.transform.position, Quaternion.identity, gtb.transform.parent);
+                gg.SetId(Settings.Languages()[buttonCount].name, buttonCount);
+                gg.transform.localPosition = new Vector3(
+                    gg.transform.localPosition.x,
+                    gg.transform.localPosition.y - buttonCount * 100,
+                    gg.transform.localPosition.z);
+                buttonCount++;
+            }
+        }
+        gameObject.SetActive(!gameObject.activeInHierarchy);
+    }
+}
