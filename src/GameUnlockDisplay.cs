@@ -1,4 +1,4 @@
-using Audio;
+using static Audio;
 using System.Collections;
 using TMPro;
 using UnityEngine;

@@ -43,6 +43,14 @@ public class KeyCommands : MonoBehaviour
         CGACam = Camera.main.GetComponent<CGACamera>();
     }
 
+    void Update()
+    {
+        if (level == 0)
+            TopLevelUpdate();
+        else
+            GameLevelUpdate();
+    }
+
     private void GameLevelUpdate()
     {
         if (Input.GetKeyUp(KeyCode.F1))
@@ -163,7 +171,7 @@ public class KeyCommands : MonoBehaviour
                 { 
                     SettingSound(); 
                 }
-                else if (commands[i].Setting != Settings.Setting.NONE) 
+                else if (commands[i].Setting != Settings.Setting.Null) 
                 { 
                     SettingToggleSetting(i); 
                 }

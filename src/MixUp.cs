@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using Audio;
+using static Audio;
 public class MixUp : MonoBehaviour
 {
     public static event ArenaEffects.FlashRequestHandler OnRequsetFlash;

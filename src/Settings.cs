@@ -276,8 +276,15 @@ public class Settings : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Sends the stats that IncrementStat sends and stores them.
+    /// </summary>
     internal static void SynchStats()
     {
+        SteamHandler.setStat("SuperTime", __instance.settingLookup[Setting.Time]);
+        SteamHandler.setStat("SuperWins", Mathf.RoundToInt(__instance.settingLookup[Setting.Wins]));
+        SteamHandler.setStat("SuperQuit", Mathf.RoundToInt(__instance.settingLookup[Setting.Games] - __instance.settingLookup[Setting.Wins]));
+        SteamHandler.storeStats();
     }
 
     /// <summary>

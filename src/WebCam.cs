@@ -25,7 +25,7 @@ public class WebCam : MonoBehaviour
     /// </summary>
     private void Settings_OnGameSettingChange(Settings.Setting s)
     {
-        if (s == Settings.Setting.WebCam)
+        if (s == Settings.Setting.DEPRECATED_webcam)
         {
             Start();
         }
@@ -47,7 +47,7 @@ public class WebCam : MonoBehaviour
     /// </summary>
     private void Start()
     {
-        if (Settings.CheckSettingBool(Settings.Setting.WebCam))
+        if (Settings.CheckSettingBool(Settings.Setting.DEPRECATED_webcam))
         {
             if (lr)
             {

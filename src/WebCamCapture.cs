@@ -21,7 +21,7 @@ public class WebCamCapture : MonoBehaviour
 
     private void Settings_OnGameSettingChange(Settings.Setting s)
     {
-        if (s == Settings.Setting.WebCam)
+        if (s == Settings.Setting.DEPRECATED_webcam)
         {
             Start();
         }
@@ -38,7 +38,7 @@ public class WebCamCapture : MonoBehaviour
     /// </summary>
     private void Start()
     {
-        if (Settings.CheckSettingBool(Settings.Setting.WebCam))
+        if (Settings.CheckSettingBool(Settings.Setting.DEPRECATED_webcam))
         {
             Webcam.WebCamTexture.Play();
         }
