@@ -81,8 +81,9 @@ public class Settings : MonoBehaviour
     public static event GameSettingChangeHandler OnGameSettingChange;
 
     /// <summary>
-    /// Lets deserialisation create only primitives, strings, enums, and generic collection types
-    /// from the core library, or arrays of these. Any other type throws SerializationException.
+    /// Lets deserialisation create only primitives, strings, enums, the saved game order's entries,
+    /// and generic collection types from the core library, or arrays of these. Any other type
+    /// throws SerializationException.
     /// </summary>
     private sealed class SaveDataBinder : SerializationBinder
     {
@@ -116,7 +117,7 @@ public class Settings : MonoBehaviour
                 // primitive.
                 t = t.GetGenericTypeDefinition();
             }
-            return t.IsPrimitive || t == typeof(string) || t.IsEnum
+            return t.IsPrimitive || t == typeof(string) || t.IsEnum || t == typeof(MiniGames.MiniGame)
                 || (t.Namespace == "System.Collections.Generic" && t.Assembly == typeof(object).Assembly);
         }
     }
