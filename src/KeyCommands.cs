@@ -139,8 +139,8 @@ public class KeyCommands : MonoBehaviour
 
     private void TopLevelUpdate ()
     {
-        // F1 pauses only while running, so a second press does not pause again.
-        if (Input.GetKeyUp(KeyCode.F1) && Time.timeScale > 0)
+        // F1 pauses, and a second press resumes.
+        if (Input.GetKeyUp(KeyCode.F1))
         {
             navigator.Pause();
         }
