@@ -12,6 +12,7 @@ public static partial class GameScenes
         SceneManager.Register("Quote", BuildQuote);
         SceneManager.Register("Title", BuildTitle);
         SceneManager.Register("GamePlay", BuildGamePlay);
+        RegisterMinigames();
     }
 
     /// <summary>Main's object with Navigation, KeyCommands and Navigator: what UI buttons call.</summary>
@@ -268,7 +269,9 @@ public static partial class GameScenes
         Add<LayoutHandler>(root, "left", new[] { groups[0] }, "right", new[] { groups[1] }, "leftLow", new[] { groups[2] }, "rightLow", new[] { groups[3] });
         Add<DeckFlip>(root, "transforms", new[] { deckTop.transform, deckBottom.transform });
 
-        GameObject mouse = Obj("CardMouse", null, 0, 0, -5);
+        // The pointer sits with the piles, so it is off while a minigame runs and its locks start
+        // anew when the table comes back.
+        GameObject mouse = Obj("CardMouse", table.transform, 0, 0, -5);
         Obj("Pointer", mouse.transform).AddComponent<SpriteRenderer>();
         Add<PaddleControl>(mouse, "trackX", true, "trackY", true);
         Add<CardMouse>(mouse, "Waiting", new Sprite { name = "Waiting" }, "Pointer", new Sprite { name = "Pointer" });
