@@ -21,7 +21,9 @@ public abstract class MinigameTest : TableTest
         Run("move " + At(DrawPile), "click", "wait 1");
         Card card = Top(FaceUpPile);
         StartId = card.Id;
-        Run("move " + At(card), "down", "move " + At(RadPile), "up", "wait 7");
+        // The pointer goes to the middle of the screen, where each game begins.
+        Run("move " + At(card), "down", "move " + At(RadPile), "up", "move 640 400");
+        for (int i = 0; i < 100 && SceneManager.GetActiveScene().name != scene; i++) Run("wait 0.1");
         Assert.Equal(scene, SceneManager.GetActiveScene().name);
     }
 
