@@ -12,6 +12,9 @@ public static partial class GameScenes
         SceneManager.Register("Quote", BuildQuote);
         SceneManager.Register("Title", BuildTitle);
         SceneManager.Register("GamePlay", BuildGamePlay);
+        SceneManager.Register("Setup", BuildSetup);
+        SceneManager.Register("Options", BuildOptions);
+        SceneManager.Register("LeaderBoard", BuildLeaderBoard);
         RegisterMinigames();
     }
 
@@ -165,12 +168,94 @@ public static partial class GameScenes
         Add<ArenaEffects>(Obj("ArenaEffects"), "pf_brickBreakEffect", debris.transform);
 
         Localized(Button("GiveUp", null, 14, -10, nav.GetComponent<KeyCommands>(), "RequestQuitMini"), Language.Label.GIVE_UP);
+        Add<GameSettingsSentinal>(Obj("Sentinal"), "sentinalSettings", new[] { new GameSettingsSentinal.Sentinal { component = audio.GetComponent<Audio>(), setting = Settings.Setting.Sound } });
+
+        // The unlock notice lives here, not with the title, so that it hears the table's wins.
+        TMP_Text unlocked = Text("Unlocked", null, 0, 6, "{0} UNLOCKED!");
+        unlocked.gameObject.SetActive(false);
+        Add<GameUnlockDisplay>(Obj("UnlockDisplay"), "games", GameAssets.Games, "text", unlocked);
     }
 
     static Button Localized(Button b, Language.Label label)
     {
         Add<LocalizedText>(b.GetComponentInChildren<TMP_Text>().gameObject, "label", label);
         return b;
+    }
+
+    /// <summary>The ad service's game id in the title's ad panel; an empty one makes the service fail.</summary>
+    public static string AdGameId = "5000001";
+
+    static void BuildSetup()
+    {
+        GameObject camera = Obj("Setup Camera", null, 0, 0, -10);
+        camera.tag = "MainCamera";
+        Add<Camera>(camera, "orthographicSize", 11f);
+        Add<CGACamera>(camera, "EGA", Shader.Find("EGA"), "resolution", new Vector2Int(320, 200), "tresholds", new Vector4(0.25f, 0.5f, 0.75f, 1), "pallettes", GameAssets.Palettes);
+        GameObject pattern = Obj("TestPattern", null, 0, -6);
+        Text("Bars", pattern.transform, 0, 0, "[0][1][2][3][4][5][6]");
+        pattern.SetActive(false);
+        SetUp.SetUpStep Step(SetUp.SetUpStep.SetUpStepCode code, string prompt, Settings.Setting setting = Settings.Setting.Null) =>
+            new SetUp.SetUpStep { Code = code, Prompt = prompt, TTSPrompt = prompt.Replace(" (Y/N)", ""), Setting = setting };
+        GameObject g = Obj("Console", null, 0, 2);
+        g.AddComponent<TextMeshPro>();
+        g.AddComponent<ConsoleEmu>();
+        g.AddComponent<Navigator>();
+        Add<SetUp>(g, "TestPattern", pattern, "steps", new[]
+        {
+            Step(SetUp.SetUpStep.SetUpStepCode.NAME, "What is your name?"),
+            Step(SetUp.SetUpStep.SetUpStepCode.NAME_CONF, "Your name is {0}? (Y/N)"),
+            Step(SetUp.SetUpStep.SetUpStepCode.SETTING, "Do you want flashing effects? (Y/N)", Settings.Setting.Flashing),
+            Step(SetUp.SetUpStep.SetUpStepCode.SETTING, "Do you want sound? (Y/N)", Settings.Setting.Sound),
+            Step(SetUp.SetUpStep.SetUpStepCode.PALETTE, "Can you see all seven colors? Press return"),
+            Step(SetUp.SetUpStep.SetUpStepCode.DONE, "All set, {0}! Press return"),
+        });
+    }
+
+    /// <summary>The options modal: lists of languages and games, the name, the settings and CLOSE.</summary>
+    static void BuildOptions()
+    {
+        GameObject g = Obj("Options");
+        KeyCommands keys = Keys;
+        CGACamera cga = Camera.main.GetComponent<CGACamera>();
+        // The lists place each new button 100 canvas units below the last: a canvas unit is a
+        // fiftieth of a world unit here.
+        GameObject lingoList = Obj("Languages", g.transform, -10, 6);
+        lingoList.transform.localScale = new Vector3(0.02f, 0.02f, 1);
+        GameObject lingo = Button("Language", lingoList.transform, 0, 0, null, "OnButtonClick").gameObject;
+        LingoButtonUI lingoButton = Add<LingoButtonUI>(lingo, "label", lingo.GetComponentInChildren<TMP_Text>());
+        lingo.GetComponent<Button>().onClick.persistentCalls[0].target = lingoButton;
+        LingoListUI lingoUI = Add<LingoListUI>(lingoList, "gtb", lingoButton);
+        lingoList.SetActive(false);
+        Localized(Button("LanguageList", g.transform, -10, 8, lingoUI, "Toggle"), Language.Label.CHANGE_LANGUAGE);
+
+        GameObject gameList = Obj("Games", g.transform, 10, 6);
+        gameList.transform.localScale = new Vector3(0.02f, 0.02f, 1);
+        GameObject game = Button("Game", gameList.transform, 0, 0, null, "OnButtonClick").gameObject;
+        GameToggleButton gameButton = Add<GameToggleButton>(game, "label", game.GetComponentInChildren<TMP_Text>(), "commands", keys);
+        game.GetComponent<Button>().onClick.persistentCalls[0].target = gameButton;
+        GameListUI gameUI = Add<GameListUI>(gameList, "games", GameAssets.Games, "gtb", gameButton);
+        gameList.SetActive(false);
+        Localized(Button("GameList", g.transform, 10, 8, gameUI, "Toggle"), Language.Label.GAME_SELECT);
+
+        Button name = Button("Name", g.transform, 0, 8, null, "GetName");
+        name.onClick.persistentCalls[0].target = name.gameObject.AddComponent<NameSetButton>();
+        Text("Stats", g.transform, 0, 4).gameObject.AddComponent<StatsDisplay>();
+        Button("SOUND", g.transform, 0, 1, keys, "SettingSound");
+        Button("LAYOUT", g.transform, 0, 0, keys, "SettingPosition");
+        Localized(Button("Colors", g.transform, 0, -1, keys, "SettingPalette"), Language.Label.COLOR_SELECT);
+        Button("BACKGROUND", g.transform, 0, -2, cga, "IncrementBackground");
+        string[] toggles = { "DRAW THREE", "HINTS", "PEEK", "FLASHING" };
+        for (int i = 0; i < toggles.Length; i++) Button(toggles[i], g.transform, 0, -3 - i, keys, "SettingToggleSetting", i);
+        Button("CLOSE", g.transform, 0, -9, g.AddComponent<Navigator>(), "CloseModal");
+    }
+
+    static void BuildLeaderBoard()
+    {
+        GameObject g = Obj("LeaderBoard");
+        var rows = new TMP_Text[5];
+        for (int i = 0; i < rows.Length; i++) rows[i] = Text("Row " + (i + 1), g.transform, 0, 4 - 2 * i);
+        Add<LeaderBoard>(g, "Heading", Text("Heading", g.transform, 0, 8), "ScoreDisplay", rows,
+            "tableId", new[] { "SuperTime", "SuperWins", "SuperQuit" }, "tableName", new[] { "TIME PLAYED", "GAMES WON", "GAMES GIVEN UP" });
     }
 
     static void BuildQuote()
@@ -195,19 +280,15 @@ public static partial class GameScenes
         Localized(Button("Exit", title.transform, 0, -1, Keys, "SettingQuit"), Language.Label.EXIT);
         Text("Stats", title.transform, -10, -4).gameObject.AddComponent<StatsDisplay>();
         Add<HoursGamesText>(Text("Hours", title.transform, 10, -4).gameObject, "format", Language.Label.PESTER_TIME_WASTED);
-        TMP_Text unlocked = Text("Unlocked", title.transform, 0, 6, "{0} UNLOCKED!");
-        unlocked.gameObject.SetActive(false);
-        Add<GameUnlockDisplay>(title, "games", GameAssets.Games, "text", unlocked);
 
         GameObject ads = Obj("AdPanel", title.transform, 0, -7);
         Localized(Button("Buy", ads.transform, 4, 0, null, "BuyGame", "GamePlay"), Language.Label.PESTER_BUY);
         Button watch = Button("Watch", ads.transform, -4, 0, null, "WatchAd");
         Add<LocalizedText>(Text("Header", ads.transform, 0, 1.5f).gameObject, "label", Language.Label.PESTER_QUIT_HEADER);
-        Add<Advertisments>(ads, "_androidGameId", "5000001", "_iOsGameId", "5000002", "UIAdButton", watch, "UIAdButtonLabel", watch.GetComponentInChildren<TMP_Text>());
+        Add<Advertisments>(ads, "_androidGameId", AdGameId, "_iOsGameId", "5000002", "UIAdButton", watch, "UIAdButtonLabel", watch.GetComponentInChildren<TMP_Text>());
         ads.AddComponent<IAPs>();
         Navigator adNavigator = ads.AddComponent<Navigator>();
         foreach (Button b in ads.GetComponentsInChildren<Button>()) b.onClick.persistentCalls[0].target = adNavigator;
-        Add<GameSettingsSentinal>(title, "sentinalSettings", new[] { new GameSettingsSentinal.Sentinal { component = adNavigator, setting = Settings.Setting.Ads } });
 
         GameObject music = Obj("MusicGenerator", title.transform);
         var triggers = new MusicGeneratorTrigger[3];
@@ -219,7 +300,11 @@ public static partial class GameScenes
             triggers[i].Play = new[] { i == 0, i == 1, i == 2, i == 1 };
             triggers[i].Pitched = i == 2;
         }
-        Add<MusicGenerator>(music, "playback", triggers, "BPM", 120);
+        Add<GameSettingsSentinal>(title, "sentinalSettings", new[]
+        {
+            new GameSettingsSentinal.Sentinal { component = adNavigator, setting = Settings.Setting.Ads },
+            new GameSettingsSentinal.Sentinal { component = Add<MusicGenerator>(music, "playback", triggers, "BPM", 120), setting = Settings.Setting.Music },
+        });
     }
 
     /// <summary>The table: spots holding the piles, the card and dropper prefabs, the pointer and buttons.</summary>

@@ -203,16 +203,18 @@ public class RobotTTS : MonoBehaviour
     public static event Action onGlobalSpeakEnd;
     public const float SecondsPerCharacter = 0.06f;
     Coroutine speaking;
+    readonly Queue<(string, string, int)> waiting = new Queue<(string, string, int)>();
 
     public void Speak(string text, float pitch, float speedShift, bool interrupt, int priority) => Say(text, text, interrupt, priority);
     public void SpeakPh(string phonemes, float pitch, float speedShift, bool interrupt, int priority, string caption) =>
         Say(phonemes, string.IsNullOrEmpty(caption) ? phonemes : caption, interrupt, priority);
 
+    /// <summary>An interrupting speech cuts the current one off; any other waits its turn.</summary>
     void Say(string sound, string caption, bool interrupt, int priority)
     {
+        if (speaking != null && !interrupt) { waiting.Enqueue((sound, caption, priority)); return; }
         if (speaking != null)
         {
-            if (!interrupt) return;
             StopCoroutine(speaking);
             onGlobalSpeakEnd?.Invoke();
         }
@@ -225,5 +227,10 @@ public class RobotTTS : MonoBehaviour
         yield return new WaitForSecondsRealtime(0.5f + SecondsPerCharacter * sound.Length);
         speaking = null;
         onGlobalSpeakEnd?.Invoke();
+        if (waiting.Count > 0)
+        {
+            var (s, c, p) = waiting.Dequeue();
+            Say(s, c, true, p);
+        }
     }
 }
