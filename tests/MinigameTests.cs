@@ -32,7 +32,7 @@ public class GetRadTests : MinigameTest
         Settings.SetSetting(Settings.Setting.MinigameMask, (1 << 11) - 1);
         Assert.DoesNotContain("LET'S PLAY", DropOnRad());
         Assert.Equal(StartId, Top(FaceUpPile).Id);
-        Assert.Equal(0, RadPile.GetComponentsInChildren<Card>().Length);
+        Assert.Empty(RadPile.GetComponentsInChildren<Card>());
     }
 
     [Fact]
@@ -183,7 +183,7 @@ public class BallGameTests : MinigameTest
         for (int i = 0; i < 1200 && bobber.localPosition.y > rest - 0.7f; i++) Engine.RunFrames(1);
         Run("click");
         Assert.NotEqual(StartId, Traded.Id);
-        Assert.True(Table.GetComponentsInChildren<CardStack>(true).Any(s => s.Accepts(Traded)));
+        Assert.Contains(Table.GetComponentsInChildren<CardStack>(true), s => s.Accepts(Traded));
         BackOnTable(3);
     }
 

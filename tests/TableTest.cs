@@ -60,6 +60,16 @@ public abstract class TableTest : GameTest
         deck.AddRange(order);
     }
 
+    /// <summary>A deal whose columns all go up, lowest card on top, so one automate wins it.</summary>
+    protected void OpenWinningTable() => OpenTable(
+        new[] { Id(Hearts, 6) },
+        new[] { Id(Clubs, 6), Id(Clubs, 5) },
+        new[] { Id(Diamonds, 6), Id(Diamonds, 5), Id(Diamonds, 4) },
+        new[] { Id(Diamonds, 3), Id(Diamonds, 2), Id(Diamonds, 1), Id(Diamonds, 0) },
+        new[] { Id(Clubs, 4), Id(Clubs, 3), Id(Clubs, 2), Id(Clubs, 1), Id(Clubs, 0) },
+        new[] { Id(Hearts, 5), Id(Hearts, 4), Id(Hearts, 3), Id(Hearts, 2), Id(Hearts, 1), Id(Hearts, 0) },
+        new[] { Id(Spades, 6), Id(Spades, 5), Id(Spades, 4), Id(Spades, 3), Id(Spades, 2), Id(Spades, 1), Id(Spades, 0) });
+
     protected static int Id(int suit, int value) => suit * 13 + value;
     protected const int Spades = 0, Hearts = 1, Clubs = 2, Diamonds = 3;
 }

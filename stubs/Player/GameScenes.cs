@@ -1,4 +1,5 @@
 // Stand-in for the scene files: each scene's objects and their serialized fields, built in code.
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -288,7 +289,9 @@ public static partial class GameScenes
         Add<Advertisments>(ads, "_androidGameId", AdGameId, "_iOsGameId", "5000002", "UIAdButton", watch, "UIAdButtonLabel", watch.GetComponentInChildren<TMP_Text>());
         ads.AddComponent<IAPs>();
         Navigator adNavigator = ads.AddComponent<Navigator>();
-        foreach (Button b in ads.GetComponentsInChildren<Button>()) b.onClick.persistentCalls[0].target = adNavigator;
+        // START asks the panel's Navigator, which keeps the scene to open after an ad or a purchase.
+        foreach (Button b in title.GetComponentsInChildren<Button>(true).Where(b => b.onClick.persistentCalls[0].target == null || b.name == "Start"))
+            b.onClick.persistentCalls[0].target = adNavigator;
 
         GameObject music = Obj("MusicGenerator", title.transform);
         var triggers = new MusicGeneratorTrigger[3];

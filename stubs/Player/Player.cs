@@ -116,7 +116,7 @@ public static class Player
         Live<Button>().FirstOrDefault(b => string.Equals(Label(b), label, StringComparison.OrdinalIgnoreCase))
         ?? Live<Button>().FirstOrDefault(b => string.Equals(b.name, label, StringComparison.OrdinalIgnoreCase));
 
-    static string Label(Button b) => b.GetComponentInChildren<TMP_Text>()?.text?.Trim();
+    static string Label(Button b) => b.GetComponentInChildren<TMP_Text>()?.text?.Trim().Replace("\n", " / ");
 
     /// <summary>Each live text, button and card with the screen pixel where it sits, top to bottom.</summary>
     public static string Show()
