@@ -184,7 +184,7 @@ namespace UnityEngine
                     Tell(a, "OnTriggerEnter2D", b);
                     Tell(b, "OnTriggerEnter2D", a);
                 }
-                else if (Dynamic(a) || Dynamic(b))
+                else
                 {
                     Vector2 va = a.attachedRigidbody ? a.attachedRigidbody.velocity : Vector2.zero;
                     Vector2 vb = b.attachedRigidbody ? b.attachedRigidbody.velocity : Vector2.zero;
@@ -194,7 +194,6 @@ namespace UnityEngine
                 }
             }
         }
-        static bool Dynamic(Collider2D c) => c.attachedRigidbody && c.attachedRigidbody.bodyType == RigidbodyType2D.Dynamic;
 
         static void Tell(Collider2D self, string message, object arg)
         {
