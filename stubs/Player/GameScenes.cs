@@ -364,8 +364,8 @@ public static partial class GameScenes
         Add<PaddleControl>(mouse, "trackX", true, "trackY", true);
         Add<CardMouse>(mouse, "Waiting", new Sprite { name = "Waiting" }, "Pointer", new Sprite { name = "Pointer" });
 
-        Localized(Button("Automate", root.transform, 14, 9, Keys, "RequestAutomate"), Language.Label.AUTOMATE);
-        Button back = Button("Back", root.transform, -14, 9, null, "Navigate", "Title");
+        Localized(Button("Automate", table.transform, 14, 9, Keys, "RequestAutomate"), Language.Label.AUTOMATE);
+        Button back = Button("Back", table.transform, -14, 9, null, "Navigate", "Title");
         Navigator backNavigator = back.gameObject.AddComponent<Navigator>();
         back.onClick.persistentCalls[0].target = backNavigator;
         Localized(back, Language.Label.BACK);
