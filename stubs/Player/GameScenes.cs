@@ -131,14 +131,20 @@ public static partial class GameScenes
         Command(KeyCode.U, "setup", top: "Setup"),
     };
 
-    static void BuildMain()
+    /// <summary>A camera tagged main, with the CGA effect and the palettes.</summary>
+    static CGACamera MainCamera(string name)
     {
-        GameObject camera = Obj("Main Camera", null, 0, 0, -10);
+        GameObject camera = Obj(name, null, 0, 0, -10);
         camera.tag = "MainCamera";
         Add<Camera>(camera, "orthographicSize", 11f);
-        CGACamera cga = Add<CGACamera>(camera, "EGA", Shader.Find("EGA"), "resolution", new Vector2Int(320, 200),
+        return Add<CGACamera>(camera, "EGA", Shader.Find("EGA"), "resolution", new Vector2Int(320, 200),
             "tresholds", new Vector4(0.25f, 0.5f, 0.75f, 1), "pallettes", GameAssets.Palettes);
-        Add<ScreenResizeSentinal>(camera, "viewPort", Obj("ViewPort").AddComponent<RawImage>(), "cga", cga);
+    }
+
+    static void BuildMain()
+    {
+        CGACamera cga = MainCamera("Main Camera");
+        Add<ScreenResizeSentinal>(cga.gameObject, "viewPort", Obj("ViewPort").AddComponent<RawImage>(), "cga", cga);
 
         Add<Settings>(Obj("Settings"), "languages", GameAssets.Languages, "games", GameAssets.Games);
 
@@ -188,10 +194,7 @@ public static partial class GameScenes
 
     static void BuildSetup()
     {
-        GameObject camera = Obj("Setup Camera", null, 0, 0, -10);
-        camera.tag = "MainCamera";
-        Add<Camera>(camera, "orthographicSize", 11f);
-        Add<CGACamera>(camera, "EGA", Shader.Find("EGA"), "resolution", new Vector2Int(320, 200), "tresholds", new Vector4(0.25f, 0.5f, 0.75f, 1), "pallettes", GameAssets.Palettes);
+        MainCamera("Setup Camera");
         GameObject pattern = Obj("TestPattern", null, 0, -6);
         Text("Bars", pattern.transform, 0, 0, "[0][1][2][3][4][5][6]");
         pattern.SetActive(false);
