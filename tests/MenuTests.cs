@@ -54,14 +54,15 @@ public class OptionsTests : TableTest
         Assert.Contains("button [EMPEZAR]", spanish);
         Assert.Contains("button [English NO]", spanish);
         Assert.Contains("text 0 victorias / 0 derrotas / 0.00 horas", spanish);
-        string first = Settings.CurrentLanguage().LookUp(GameAssets.Games.games[0].gameName);
-        // The game buttons take the new language when the list is shown again.
-        Assert.Contains("button [" + first + " NO]", Run("press JUEGOS", "press JUEGOS", "press " + first + " SI", "show"));
-        Assert.Equal(1, Settings.CheckSetting(Settings.Setting.MinigameMask));
+        // English and the second game are copies of the lists' first buttons.
+        Assert.Contains("button [START]", Run("press English NO", "show"));
+        string second = Settings.CurrentLanguage().LookUp(GameAssets.Games.games[1].gameName);
+        Assert.Contains("button [" + second + " OFF]", Run("press " + second + " ON", "show"));
+        Assert.Equal(2, Settings.CheckSetting(Settings.Setting.MinigameMask));
 
         Run("press Name", "type unlock all minigames", "key Return", "press Name", "type ANN", "key Return");
         Assert.True(Settings.CheckSettingBool(Settings.Setting.UnlockedCode));
-        Assert.Contains("text HOLA ANN", Run("show"));
+        Assert.Contains("text HELLO ANN", Run("show"));
         Assert.Equal("ANN", Settings.CheckString(Settings.StringSetting.PlayerName));
         Settings.SetSetting(Settings.Setting.Ads, false);
         Run("press Name", "type show me ads", "key Return");
