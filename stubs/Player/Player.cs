@@ -84,6 +84,7 @@ public static class Player
                     break;
                 }
             case "show": return Show();
+            case "overlay": SteamManager.SetOverlay(arg == "open"); Engine.RunFrames(1); break;
             default: return "unknown command " + w[0] + "\n";
         }
         return "";
