@@ -179,11 +179,10 @@ public class SteamAndSoundTests : TableTest
     [Fact]
     public void TheSteamOverlayPausesAndResumes()
     {
-        Player.Boot();
-        Run("wait 10");
-        SteamManager.SetOverlay(true);
+        OpenTable();
+        Assert.Contains("[F1] Show/hide this screen", Run("overlay open", "show"));
         Assert.Equal(0, Time.timeScale);
-        SteamManager.SetOverlay(false);
+        Run("overlay close");
         Assert.Equal(1, Time.timeScale);
     }
 }
