@@ -10,7 +10,7 @@ using Xunit;
 /// </summary>
 public abstract class GameTest : IDisposable
 {
-    protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "radsol-test-" + Guid.NewGuid().ToString("N"));
+    protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
     protected GameTest()
     {

@@ -12,7 +12,6 @@ public class TableTests : TableTest
         Assert.Contains("|", string.Join("|", ((string[])Inspector.Get(Object.FindObjectOfType<Quote>(), "quotes"))));
         Assert.Matches("text (Every card|The deck|Solitaire)", quote);
         string title = Run("wait 9", "show");
-        Assert.Contains("text RADICAL SOLITAIRE", title);
         Assert.Contains("button [START]", title);
         Assert.DoesNotMatch("text (Every card|The deck|Solitaire)", title);
     }

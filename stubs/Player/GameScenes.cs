@@ -269,7 +269,7 @@ public static partial class GameScenes
         {
             "Every card gets a second chance|Get rad and take it",
             "The deck is never stuck|Only the player is",
-            "Solitaire is a game for one|Radical solitaire is a party",
+            "Solitaire is a game for one|Until a card gets rad",
         }, "display", new[] { Text("Line 1", g.transform, 0, 1.5f), Text("Line 2", g.transform, 0, -1.5f) });
     }
 
@@ -278,7 +278,6 @@ public static partial class GameScenes
         GameObject title = Obj("Title");
         Navigator navigator = title.AddComponent<Navigator>();
         title.AddComponent<TitleScreen>();
-        Text("Name", title.transform, 0, 8, "RADICAL SOLITAIRE");
         Localized(Button("Start", title.transform, 0, 3, navigator, "NavigateIfPaid", "GamePlay"), Language.Label.START);
         Localized(Button("Options", title.transform, 0, 1, navigator, "DisplayModal", "Options"), Language.Label.OPTIONS);
         Localized(Button("Exit", title.transform, 0, -1, Keys, "SettingQuit"), Language.Label.EXIT);
