@@ -222,7 +222,7 @@ public static partial class GameScenes
         KeyCommands keys = Keys;
         CGACamera cga = Camera.main.GetComponent<CGACamera>();
         // The lists place each new button 100 canvas units below the last: a canvas unit is a
-        // fiftieth of a world unit here.
+        // fiftieth of a world unit here, so eleven games fill the screen's height from y 10 down.
         GameObject lingoList = Obj("Languages", g.transform, -10, 6);
         lingoList.transform.localScale = new Vector3(0.02f, 0.02f, 1);
         GameObject lingo = Button("Language", lingoList.transform, 0, 0, null, "OnButtonClick").gameObject;
@@ -232,7 +232,7 @@ public static partial class GameScenes
         lingoList.SetActive(false);
         Localized(Button("LanguageList", g.transform, -10, 8, lingoUI, "Toggle"), Language.Label.CHANGE_LANGUAGE);
 
-        GameObject gameList = Obj("Games", g.transform, 10, 6);
+        GameObject gameList = Obj("Games", g.transform, 14, 10);
         gameList.transform.localScale = new Vector3(0.02f, 0.02f, 1);
         GameObject game = Button("Game", gameList.transform, 0, 0, null, "OnButtonClick").gameObject;
         GameToggleButton gameButton = Add<GameToggleButton>(game, "label", game.GetComponentInChildren<TMP_Text>(), "commands", keys);
