@@ -62,12 +62,12 @@ public class Table : MonoBehaviour
             deckSpot.localPosition = new Vector3(deckSpotPosition.x, aceSpot.localPosition.y, deckSpotPosition.z);
         else
             radSpot.localPosition = new Vector3(radSpotPosition.x, aceSpot.localPosition.y, radSpotPosition.z);
-        // Lefty mirrors each spot across the table by flipping the sign of its x.
+        // Lefty mirrors each spot across the table by flipping the sign of its x, keeping the y set above.
         if (Settings.CheckSettingBool(Settings.Setting.Lefty))
         {
-            deckSpot.localPosition = new Vector3(deckSpotPosition.x * -1, deckSpotPosition.y, deckSpotPosition.z);
+            deckSpot.localPosition = new Vector3(deckSpotPosition.x * -1, deckSpot.localPosition.y, deckSpotPosition.z);
             aceSpot.localPosition = new Vector3(aceSpotPosition.x * -1, aceSpotPosition.y, aceSpotPosition.z);
-            radSpot.localPosition = new Vector3(radSpotPosition.x * -1, radSpotPosition.y, radSpotPosition.z);
+            radSpot.localPosition = new Vector3(radSpotPosition.x * -1, radSpot.localPosition.y, radSpotPosition.z);
         }
         // Waits one frame so the moved spots are in place before cards are spawned at
         // radSpot.position.

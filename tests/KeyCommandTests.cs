@@ -78,5 +78,14 @@ public class KeyCommandTests : TableTest
         Assert.Equal(-7.5f, deck.localPosition.y, 3);
         Assert.True(GameObject.FindObjectOfType<LayoutHandler>().transform.Find("LayoutLeftLow").gameObject.activeSelf);
         Assert.False(GameObject.FindObjectOfType<LayoutHandler>().transform.Find("LayoutLeft").gameObject.activeSelf);
+        // A new table puts the spots where the live toggles do: Lefty with LowDeck, then Lefty alone.
+        (Vector3, Vector3) Spots() => (((Transform)Inspector.Get(Table, "radSpot")).localPosition, ((Transform)Inspector.Get(Table, "deckSpot")).localPosition);
+        foreach (string toggle in new[] { "wait 0.5", "key B" })
+        {
+            Run(toggle, "wait 0.5");
+            var live = Spots();
+            Run("key N", "wait 8");
+            Assert.Equal(live, Spots());
+        }
     }
 }
