@@ -88,10 +88,11 @@ public class Navigator : MonoBehaviour
     {
         ads.OnAdComplete -= Ads_OnAdComplete;
 
-        // A finished ad grants a `FreeGames` value of 2 and continues to the stored scene.
+        // A finished ad grants a `FreeGames` value of 2 and continues to the stored scene, if one waits.
         Settings.SetSetting(Settings.Setting.FreeGames, 2f);
         Settings.SaveOptions();
-        OnNavigate?.Invoke(postAdScene);
+        if (postAdScene != string.Empty)
+            OnNavigate?.Invoke(postAdScene);
     }
 
     public void BuyGame(string scene)

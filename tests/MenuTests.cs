@@ -98,6 +98,16 @@ public class AdsTests : TableTest
     }
 
     [Fact]
+    public void AnAdWithNoSceneWaitingGrantsTheFreeGamesAndLeavesTheTitleWorking()
+    {
+        Player.Boot();
+        Run("wait 10", "press WATCH", "wait 8");
+        Assert.Equal(2, Settings.CheckSetting(Settings.Setting.FreeGames));
+        Run("press START", "wait 3");
+        Assert.NotNull(Table);
+    }
+
+    [Fact]
     public void AnAdServiceThatFailsCountsDownThirtySecondsAndStillOpensTheTable()
     {
         GameScenes.AdGameId = "";
