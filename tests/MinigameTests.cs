@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -237,7 +238,7 @@ public class SnakePongMixUpTests : MinigameTest
     {
         GetRad("Pong");
         Run("wait 1.5");
-        for (int i = 0; i < 600 && !Object.FindObjectsOfType<PongBall>().Any(b => b.Speed > 5); i++)
+        for (int i = 0; i < 1200 && (Traded.Id == StartId || !Object.FindObjectsOfType<PongBall>().Any(b => b.Speed > 5)); i++)
         {
             PongBall low = Object.FindObjectsOfType<PongBall>().Where(b => b.TrajectoryStep.y < 0).OrderBy(b => b.transform.position.y).FirstOrDefault();
             if (low) Input.mousePosition = Camera.main.WorldToScreenPoint(low.transform.position);
@@ -245,6 +246,20 @@ public class SnakePongMixUpTests : MinigameTest
         }
         Assert.Contains(Object.FindObjectsOfType<PongBall>(), b => b.Speed > 5);
         Assert.NotEqual(StartId, Traded.Id);
+
+        // A ball held for ten seconds just above the bricks' top row is met by each new row as it
+        // appears there, and the bricks that appeared on it break.
+        PongBall held = Object.FindObjectOfType<PongBall>();
+        Transform zone = Object.FindObjectOfType<BrickZone>().transform;
+        var seen = new HashSet<Brick>(Object.FindObjectsOfType<Brick>());
+        var onBall = new List<Brick>();
+        for (int i = 0; i < 600; i++)
+        {
+            held.transform.position = zone.TransformPoint(new Vector3(-1, 0.5f, 0));
+            Engine.RunFrames(1);
+            onBall.AddRange(Object.FindObjectsOfType<Brick>().Where(b => seen.Add(b) && Mathf.Abs(b.transform.localPosition.x + 1) < 1));
+        }
+        Assert.Contains(onBall, b => b == null);
         Run("move 0 400");
         for (int i = 0; i < 120 && Object.FindObjectOfType<PongArena>() != null; i++) Run("wait 0.5");
         Assert.True(Settings.CheckSetting(Settings.Setting.Balls) >= 2);
