@@ -88,7 +88,8 @@ public class Navigator : MonoBehaviour
     {
         ads.OnAdComplete -= Ads_OnAdComplete;
 
-        // A finished ad grants a `FreeGames` value of 2 and continues to the stored scene, if one waits.
+        // A finished ad grants a `FreeGames` value of 2 and continues to the stored scene, if one
+        // waits.
         Settings.SetSetting(Settings.Setting.FreeGames, 2f);
         Settings.SaveOptions();
         if (postAdScene != string.Empty)

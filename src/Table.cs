@@ -62,7 +62,8 @@ public class Table : MonoBehaviour
             deckSpot.localPosition = new Vector3(deckSpotPosition.x, aceSpot.localPosition.y, deckSpotPosition.z);
         else
             radSpot.localPosition = new Vector3(radSpotPosition.x, aceSpot.localPosition.y, radSpotPosition.z);
-        // Lefty mirrors each spot across the table by flipping the sign of its x, keeping the y set above.
+        // Lefty mirrors each spot across the table by flipping the sign of its x, keeping the y
+        // set above.
         if (Settings.CheckSettingBool(Settings.Setting.Lefty))
         {
             deckSpot.localPosition = new Vector3(deckSpotPosition.x * -1, deckSpot.localPosition.y, deckSpotPosition.z);
