@@ -407,6 +407,7 @@ public class Navigation : MonoBehaviour
 
         // The game must be the active scene, because `CloseGame` unloads whatever scene is active.
         SceneManager.SetActiveScene(SceneManager.GetSceneByName(minigame.gameScene));
+        gameScene = minigame.gameScene;
 
         yield return StartCoroutine(FadeIn(CameraClearFlags.SolidColor));
         
@@ -437,10 +438,11 @@ public class Navigation : MonoBehaviour
         // Load table
         SceneManager.SetActiveScene(SceneManager.GetSceneByName(tableScene));
 
-        // Called from `Navigate` with fades off, because `Navigate` does its own fade.
+        // Called from `Navigate` with fades off, because `Navigate` does its own fade; that
+        // navigation is still running, so only a close of its own clears the guard.
         if (fades) yield return StartCoroutine(FadeIn(CameraClearFlags.SolidColor));
 
-        cr_nav = null;
+        if (fades) cr_nav = null;
     }
 
     #region Messaging and Pause

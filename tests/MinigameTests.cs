@@ -27,6 +27,16 @@ public class GetRadTests : MinigameTest
     }
 
     [Fact]
+    public void ASceneKeyDuringAGameClosesItAndTheTableAndAKeyDuringThatNavigationIsDropped()
+    {
+        GetRad("Memory");
+        Run("wait 2", "key T", "wait 0.3", "key R", "wait 4");
+        Assert.Equal("Title", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(2, UnityEngine.SceneManagement.SceneManager.sceneCount);
+        Assert.Null(Table);
+    }
+
+    [Fact]
     public void WithEveryGameOffTheCardComesStraightBack()
     {
         OpenTable();
