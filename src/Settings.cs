@@ -308,7 +308,7 @@ public class Settings : MonoBehaviour
     }
 
     /// <summary>
-    /// An exception from either settings file leaves this method. Only the games file is caught.
+    /// A file that fails to deserialise is skipped, so Awake fills in the defaults.
     /// </summary>
     private static void loadOptions()
     {
@@ -320,7 +320,14 @@ public class Settings : MonoBehaviour
                 BinaryFormatter bf = new BinaryFormatter();
                 bf.Binder = new SaveDataBinder();
                 FileStream file = File.Open(path, FileMode.Open);
-                __instance.settingLookup = ((Dictionary<Setting, float>)bf.Deserialize(file));
+                try
+                {
+                    __instance.settingLookup = ((Dictionary<Setting, float>)bf.Deserialize(file));
+                }
+                catch
+                {
+                    Debug.LogWarning("Failed to deserialize settings");
+                }
                 file.Close();
             }
 
@@ -330,7 +337,14 @@ public class Settings : MonoBehaviour
                 BinaryFormatter bf = new BinaryFormatter();
                 bf.Binder = new SaveDataBinder();
                 FileStream file = File.Open(path, FileMode.Open);
-                __instance.stringLookup = ((Dictionary<StringSetting, string>)bf.Deserialize(file));
+                try
+                {
+                    __instance.stringLookup = ((Dictionary<StringSetting, string>)bf.Deserialize(file));
+                }
+                catch
+                {
+                    Debug.LogWarning("Failed to deserialize string settings");
+                }
                 file.Close();
             }
 

@@ -43,11 +43,32 @@ public class SettingsTests : GameTest
         Assert.Equal(11, GameAssets.Games.games.Length);
     }
 
-    [Fact]
-    public void TheBinderRefusesATypeThatIsNotPlainData()
+    [Serializable]
+    public class Tripwire
     {
-        WriteSave("sradsol.rad", new Version(1, 2));
-        Assert.Throws<SerializationException>(() => Player.Boot());
+        public static bool Made;
+        [OnDeserialized] void Done(StreamingContext c) => Made = true;
+    }
+
+    [Fact]
+    public void ATypeTheBinderRefusesOrACutShortFileLeavesTheDefaults()
+    {
+        WriteSave("sradsol.rad", new Tripwire());
+        Player.Boot();
+        Assert.False(Tripwire.Made);
+        Assert.Equal(3, Settings.CheckSetting(Settings.Setting.FreeGames));
+
+        Settings.IncrementStat(Settings.Setting.Wins, 4);
+        Settings.SetString(Settings.StringSetting.PlayerName, "ANN");
+        Settings.SaveOptions();
+        foreach (string file in new[] { "sradsol.rad", "sradsol.srad" })
+        {
+            byte[] saved = File.ReadAllBytes(Path.Combine(DataDir, file));
+            File.WriteAllBytes(Path.Combine(DataDir, file), saved[..(saved.Length / 2)]);
+        }
+        Player.Boot();
+        Assert.Equal(0, Settings.CheckSetting(Settings.Setting.Wins));
+        Assert.Equal("FRIEND", Settings.CheckString(Settings.StringSetting.PlayerName));
     }
 
     [Fact]
