@@ -252,11 +252,22 @@ public class Card : MonoBehaviour
 
     public class RandomComparer : Object, IComparer<Card>
     {
+        private readonly Dictionary<Card, float> keys = new Dictionary<Card, float>();
+
         public int Compare(Card x, Card y)
         {
-            // Returns -1, 0 or 1 at random regardless of the cards, so sorting with it gives a
-            // random order.
-            return Random.Range(-1, 2);
+            // Each card draws one random key the first time it is compared and keeps it, so
+            // sorting with it gives a random order that stays consistent while the sort runs.
+            return Key(x).CompareTo(Key(y));
+        }
+
+        private float Key(Card c)
+        {
+            if (!keys.TryGetValue(c, out float key))
+            {
+                keys[c] = key = Random.value;
+            }
+            return key;
         }
     }
 

@@ -80,9 +80,9 @@ public class MatchGame : MonoBehaviour
             {
                 cardIds[i + 2] = minigame.AvalableCards[i % Mathf.Min(minigame.AvalableCards.Count, pool)].Id;
             }
-            // Sorts with a comparer that answers at random to shuffle; with no available cards,
-            // only the first two slots hold a card id and the rest stay 0.
-            System.Array.Sort(cardIds, new RandomComparer());
+            // Sorts by a random key for each slot to shuffle; with no available cards, only the
+            // first two slots hold a card id and the rest stay 0.
+            System.Array.Sort(System.Array.ConvertAll(cardIds, id => Random.value), cardIds);
         }
 
         yield return new WaitForSeconds(1);

@@ -82,8 +82,7 @@ public class Table : MonoBehaviour
             c.Initialze(i);
             staticDeck.Deck.Add(c);
         }
-        // A comparer that returns random results gives no stable order, so this acts as the
-        // shuffle.
+        // Sorting by a random key for each card acts as the shuffle.
         staticDeck.Deck.Sort(new Card.RandomComparer());
 
         yield return new WaitForSeconds(0.5f);

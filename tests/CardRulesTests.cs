@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -36,6 +37,22 @@ public class CardRulesTests : GameTest
         var suit = (TMPro.TMP_Text)Inspector.Get(c, "Suit");
         Assert.Equal(new Color(0.667f, 0, 0), suit.color);
         Assert.Equal(Color.black, ((TMPro.TMP_Text)Inspector.Get(k, "Suit")).color);
+    }
+
+    [Fact]
+    public void TheShuffleSortPutsACardFirstAsOftenAsAnyOther()
+    {
+        var cards = new List<Card>();
+        for (int i = 0; i < 52; i++) cards.Add(NewCard(i, false));
+        int first = 0;
+        for (int t = 0; t < 2000; t++)
+        {
+            var deck = new List<Card>(cards);
+            deck.Sort(new Card.RandomComparer());
+            if (deck[0] == cards[0]) first++;
+        }
+        // 2000 / 52 is about 38.
+        Assert.InRange(first, 20, 60);
     }
 
     [Fact]

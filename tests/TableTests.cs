@@ -88,8 +88,11 @@ public class TableMoreTests : TableTest
         OpenTable(
             new[] { Id(Spades, 0) },
             new[] { Id(Spades, 2), Id(Spades, 1) },
-            new[] { Id(Hearts, 0) },
-            new[] { Id(Hearts, 1) });
+            new[] { Id(Clubs, 12), Id(Hearts, 0) },
+            new[] { Id(Diamonds, 12), Id(Hearts, 1) },
+            new[] { Id(Clubs, 8) },
+            new[] { Id(Clubs, 7) },
+            new[] { Id(Clubs, 6) });
         Card ace = Top(Columns[0]);
         Run("move " + At(ace), "click", "wait 0.1", "click", "wait 1");
         Assert.Contains(Aces, a => a == ace.Stack);
