@@ -133,6 +133,8 @@ public class Advertisments : MonoBehaviour, IUnityAdsInitializationListener, IUn
         UIAdButton.interactable=false;
         if (adReady && !adError)
         {
+            // A loaded ad shows once; the next one is ready when its load comes back.
+            adReady = false;
             Advertisement.Show(_adUnitId, this);
         }
         else
@@ -158,10 +160,16 @@ public class Advertisments : MonoBehaviour, IUnityAdsInitializationListener, IUn
 
     public void OnUnityAdsShowComplete(string adUnitId, UnityAdsShowCompletionState showCompletionState)
     {
-        // Skipped or other completion states grant nothing.
+        // Skipped or other completion states grant nothing, but load the next ad and give the
+        // button back.
         if (adUnitId.Equals(_adUnitId) && showCompletionState.Equals(UnityAdsShowCompletionState.COMPLETED))
         {
             AdComplete();
+        }
+        else if (adUnitId.Equals(_adUnitId))
+        {
+            Advertisement.Load(_adUnitId, this);
+            UIAdButton.interactable = true;
         }
     }
 
@@ -196,6 +204,8 @@ public class Advertisments : MonoBehaviour, IUnityAdsInitializationListener, IUn
     public void OnUnityAdsShowFailure(string adUnitId, UnityAdsShowError error, string message)
     {
         Debug.LogWarning($"Error showing Ad Unit {adUnitId}: {error.ToString()} - {message}");
+        // An ad that cannot be shown is unavailable, so the countdown stands in for it.
+        cr_skipAd = StartCoroutine(skipAd());
     }
 
     public void OnUnityAdsShowStart(string adUnitId) { }

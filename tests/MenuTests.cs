@@ -101,8 +101,11 @@ public class AdsTests : TableTest
     public void AnAdWithNoSceneWaitingGrantsTheFreeGamesAndLeavesTheTitleWorking()
     {
         Player.Boot();
-        Run("wait 10", "press WATCH", "wait 8");
+        Run("wait 10", "press WATCH");
+        for (int i = 0; i < 600 && Settings.CheckSetting(Settings.Setting.FreeGames) != 2; i++) Engine.RunFrames(1);
         Assert.Equal(2, Settings.CheckSetting(Settings.Setting.FreeGames));
+        // The ad just shown is spent, so a tap before the next one loads counts down.
+        Assert.Contains("skipping in / 30 SECONDS", Run("press WATCH", "show"));
         Run("press START", "wait 3");
         Assert.NotNull(Table);
     }

@@ -33,12 +33,13 @@ namespace UnityEngine.Advertisements
         void OnUnityAdsShowComplete(string adUnitId, UnityAdsShowCompletionState showCompletionState);
     }
 
-    /// <summary>Test-mode ads: an empty game id fails to initialise; a shown ad completes after AdLength seconds.</summary>
+    /// <summary>Test-mode ads: an empty game id fails to initialise; a loaded ad shows once and completes after AdLength seconds.</summary>
     public static class Advertisement
     {
         public const float AdLength = 5;
         public static bool isInitialized { get; private set; }
         public static bool isShowing { get; private set; }
+        static readonly HashSet<string> loaded = new HashSet<string>();
 
         public static void Initialize(string gameId, bool testMode, bool enablePerPlacementLoad, IUnityAdsInitializationListener listener)
         {
@@ -52,18 +53,19 @@ namespace UnityEngine.Advertisements
         {
             Engine.Later(0, () =>
             {
-                if (isInitialized) listener?.OnUnityAdsAdLoaded(adUnitId);
+                if (isInitialized) { loaded.Add(adUnitId); listener?.OnUnityAdsAdLoaded(adUnitId); }
                 else listener?.OnUnityAdsFailedToLoad(adUnitId, UnityAdsLoadError.INITIALIZE_FAILED, "Not initialized");
             });
         }
         public static void Show(string adUnitId, IUnityAdsShowListener listener)
         {
             if (!isInitialized) { Engine.Later(0, () => listener?.OnUnityAdsShowFailure(adUnitId, UnityAdsShowError.NOT_INITIALIZED, "Not initialized")); return; }
+            if (!loaded.Remove(adUnitId)) { Engine.Later(0, () => listener?.OnUnityAdsShowFailure(adUnitId, UnityAdsShowError.NOT_READY, "Not loaded")); return; }
             isShowing = true;
             Engine.Later(0, () => listener?.OnUnityAdsShowStart(adUnitId));
             Engine.Later(AdLength, () => { isShowing = false; listener?.OnUnityAdsShowComplete(adUnitId, UnityAdsShowCompletionState.COMPLETED); });
         }
-        internal static void Reset() { isInitialized = isShowing = false; }
+        internal static void Reset() { isInitialized = isShowing = false; loaded.Clear(); }
     }
 }
 
