@@ -192,9 +192,10 @@ public class CardMouse : MonoBehaviour
 						for (int i = 1; i < c; i++)
 						{
 							CardStack q = CardStackFromHit(hits[i]);
-							// The current choice is replaced whenever it rejects the card or the
-							// candidate is nearer, since raycast hits are not sorted by distance.
-							if (!cs.Accepts(currentCard) || Vector3.Distance(transform.position, q.transform.position) < Vector3.Distance(transform.position, cs.transform.position))
+							// A hit on no stack is passed over. The current choice is replaced when
+							// there is none or it rejects the card, or when the candidate accepts
+							// it and is nearer, since raycast hits are not sorted by distance.
+							if (q && (!cs || !cs.Accepts(currentCard) || (q.Accepts(currentCard) && Vector3.Distance(transform.position, q.transform.position) < Vector3.Distance(transform.position, cs.transform.position))))
 							{
 								cs = q;
 							}
