@@ -7,7 +7,8 @@ using UnityEngine.UI;
 /// </summary>
 public class BallTracker : MonoBehaviour, IComparer<PongBall>
 {
-    private List<PongBall> trackedBalls;
+    // Made here, not in Start, because a ball can be added before Start runs.
+    private List<PongBall> trackedBalls = new List<PongBall>();
     private Vector3 position;
     [SerializeField] private float Speed;
 
@@ -50,7 +51,6 @@ public class BallTracker : MonoBehaviour, IComparer<PongBall>
 
     private void Start()
     {
-        trackedBalls = new List<PongBall>();
         position = transform.localPosition;
     }
 
