@@ -275,7 +275,7 @@ public class Audio : MonoBehaviour
 
     private void Navigator_OnGameEnd()
     {
-        playClip(getRad, false);
+        playClip(getUnrad, false);
     }
 
     private void Table_OnWin()

@@ -212,7 +212,7 @@ public class BubbleBubble : MonoBehaviour
             {
 
                 // Anchors never join a match, so they never pop.
-                if (!matches.Contains(neighbors[i]) && card.SuitId == neighbors[i].Card.SuitId && !neighbors[i].anchor)
+                if (!matches.Contains(neighbors[i]) && card.SuitId == neighbors[i].Card.SuitId && !neighbors[i].anchor && !neighbors[i].dropped)
                 {
                     matches.Add(neighbors[i]);
                     neighbors[i].GetMatches(ref matches);

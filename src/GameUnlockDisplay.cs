@@ -35,6 +35,9 @@ public class GameUnlockDisplay : MonoBehaviour
     private void OnDisable()
     {
         Table.OnWin -= Table_OnWin;
+        // A check that the disable stopped must not block the next one, nor leave its text up.
+        runningCheck = false;
+        text.gameObject.SetActive(false);
     }
 
     private void Table_OnWin()

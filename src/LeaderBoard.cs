@@ -53,6 +53,12 @@ public class LeaderBoard : MonoBehaviour
 
     }
 
+    private void OnDestroy()
+    {
+        // A request still pending must not answer to a destroyed board.
+        SteamHandler.OnLeaderboardRetrieved -= SteamHandler_OnLeaderboardRetrieved;
+    }
+
     private void SteamHandler_OnLeaderboardRetrieved(List<SteamHandler.LeaderboardEntry> entries)
     {
         List<Entry> convertedentries = new List<Entry>();

@@ -48,9 +48,11 @@ public class ScreenResizeSentinal : MonoBehaviour
             dispatchTime -= Time.deltaTime;
             yield return null;
         }
-        // The old texture is released before it is replaced, so its memory is not kept.
+        // The old texture is released and destroyed before it is replaced, so its memory is not
+        // kept.
         rTex.DiscardContents();
         rTex.Release();
+        Destroy(rTex);
         rTex = new RenderTexture(Screen.width, Screen.height, 1);
         cga.UnityCamera.targetTexture = rTex;
         viewPort.texture = rTex;
