@@ -100,14 +100,3 @@ public class MatchGame : MonoBehaviour
         mouse.Locked = false;
     }
 }
-
-/// <summary>
-/// Gives a random order in -1..1 for each comparison and does not keep a consistent order.
-/// </summary>
-internal class RandomComparer : Object, System.Collections.Generic.IComparer<int>
-{
-    public int Compare(int x, int y)
-    {
-        return Random.Range(-1, 2);
-    }
-}
