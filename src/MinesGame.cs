@@ -7,7 +7,6 @@ public class MinesGame : MonoBehaviour
     [SerializeField] TwoButtonMouse mouse;
     Minigame minigame;
 
-    // Part 1: Declaring Variables
     MineTile[,] tiles;
 
 
@@ -69,25 +68,25 @@ public class MinesGame : MonoBehaviour
                     HideBombs(new Vector2Int(i,j));
                     if (tiles[i,j].Revealed)
                     {
-                        System.Collections.Generic.List<MineTile> T = new System.Collections.Generic.List<MineTile>();
-                        SafeGetTile(ref T, i - 1, j);
-                        SafeGetTile(ref T, i, j - 1);
-                        SafeGetTile(ref T, i, j + 1);
-                        SafeGetTile(ref T, i + 1, j);
-                        SafeGetTile(ref T, i - 1, j - 1);
-                        SafeGetTile(ref T, i + 1, j - 1);
-                        SafeGetTile(ref T, i - 1, j + 1);
-                        SafeGetTile(ref T, i + 1, j + 1);
+                        System.Collections.Generic.List<MineTile> hidden = new System.Collections.Generic.List<MineTile>();
+                        SafeGetTile(ref hidden, i - 1, j);
+                        SafeGetTile(ref hidden, i, j - 1);
+                        SafeGetTile(ref hidden, i, j + 1);
+                        SafeGetTile(ref hidden, i + 1, j);
+                        SafeGetTile(ref hidden, i - 1, j - 1);
+                        SafeGetTile(ref hidden, i + 1, j - 1);
+                        SafeGetTile(ref hidden, i - 1, j + 1);
+                        SafeGetTile(ref hidden, i + 1, j + 1);
 
                         int mines = 0;
-                        for (int t = 0; t < T.Count; t++)
+                        for (int t = 0; t < hidden.Count; t++)
                         {
-                            if (T[t].Marked)
+                            if (hidden[t].Marked)
                                 mines++;
                         }
                         // Chords only when the marks around the tile equal its number and at least
                         // one hidden neighbour is unmarked.
-                        if (mines == tiles[i, j].Score && T.Count > mines)
+                        if (mines == tiles[i, j].Score && hidden.Count > mines)
                         {
                             Clear(i - 1, j, true);
                             Clear(i, j - 1, true);
