@@ -351,7 +351,6 @@ public class Audio : MonoBehaviour
         StopAllCoroutines();
         ch[0].volume = 1.0f;
         ch[0].Play();
-        return;
     }
 
     void stopBgm()
@@ -392,7 +391,6 @@ public class Audio : MonoBehaviour
         ch[nextChannel].Play();
         nextChannel++;
         if (nextChannel == ch.Length) { nextChannel = 1; }
-        return;
     }
 
 }

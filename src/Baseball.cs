@@ -94,7 +94,7 @@ public class Baseball : MonoBehaviour
             // y = -10.
             if (Balls.Count == 0)
             {
-                Rigidbody2D newBall = Instantiate<Rigidbody2D>(Ball, Origin, Quaternion.identity, transform);
+                Rigidbody2D newBall = Instantiate(Ball, Origin, Quaternion.identity, transform);
                 newBall.gameObject.SetActive(true);
                 Balls.Add(newBall);
             }

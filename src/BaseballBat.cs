@@ -15,7 +15,7 @@ public class BaseballBat : MonoBehaviour
         if(Input.GetButtonDown("Fire1")){
             // Force 500 to 599 times mass gives the same push for any mass. It is applied at world
             // point (1, 0).
-            rb.AddForceAtPosition(Vector2.up * (float)UnityEngine.Random.Range(500, 600)*rb.mass,new Vector2(1,0));
+            rb.AddForceAtPosition(Vector2.up * UnityEngine.Random.Range(500, 600)*rb.mass,new Vector2(1,0));
         }
     }
     void OnCollisionEnter2D(Collision2D collision){

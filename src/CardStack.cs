@@ -366,7 +366,7 @@ public class CardStack : MonoBehaviour
     {
         // A radical stack accepts any card coming from a play-from stack, skipping the suit and
         // value rules.
-        if (isRadical && c.Stack.PlayFrom == true)
+        if (isRadical && c.Stack.PlayFrom)
         {
             return true;
         }

@@ -61,7 +61,7 @@ public class FlappyGame : MonoBehaviour
         Speed = 1;
         while (true)
         {
-            Component obs = Instantiate<FlappyObstacle>(o, transform);
+            FlappyObstacle obs = Instantiate(o, transform);
             obs.transform.Translate(Vector2.up * Random.Range(-2*spread, 2*spread));
             obs.gameObject.SetActive(true);
             if (spread<3)

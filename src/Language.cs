@@ -105,15 +105,14 @@ public class Language : ScriptableObject
             labeledTexts = new LabeledText[0];
         }
 
-        List<LabeledText> temp = new List<LabeledText>(labeledTexts);
-        LabeledText lt = new LabeledText()
+        List<LabeledText> texts = new List<LabeledText>(labeledTexts);
+        texts.Add(new LabeledText()
         {
             Label = l,
             Text = s
-        };
-        temp.Add(lt);
+        });
 
-        labeledTexts = temp.ToArray();
+        labeledTexts = texts.ToArray();
     }
 
     /// <summary>

@@ -70,7 +70,7 @@ public class MatchGame : MonoBehaviour
         // other 40 cycle through at most 20 available cards.
         cards = new Card[42];
 
-        int[] cardIds = new int[42];
+        int[] cardIds = new int[cards.Length];
         cardIds[0] = cardIds[1] = minigame.Card.Id;
 
         const int pool = 20;
@@ -87,12 +87,12 @@ public class MatchGame : MonoBehaviour
 
         yield return new WaitForSeconds(1);
 
-        for (int i = 0; i < 42; i++)
+        for (int i = 0; i < cards.Length; i++)
         {
             yield return new WaitForSeconds(0.1f);
             // Column i / 7 is spaced 2.125 apart from -5.375 and row i % 7 is spaced 2.75 apart
             // from -7; i = 8 lands at (-3.25, -4.25).
-            cards[i] = Instantiate(pf_card, new Vector3(((int)(i / 7)) * 2.125f - 5.375f, (i % 7) * 2.75f - 7, 0), Quaternion.identity, transform);
+            cards[i] = Instantiate(pf_card, new Vector3((i / 7) * 2.125f - 5.375f, (i % 7) * 2.75f - 7, 0), Quaternion.identity, transform);
             cards[i].Initialze(cardIds[i % cardIds.Length]);
             cards[i].Peek(0);
         }

@@ -122,8 +122,7 @@ public class Minigame : MonoBehaviour
     {
         if (Cards.Count > 0)
         {
-            Card swap;
-            swap = Cards[cardHits % Cards.Count];
+            Card swap = Cards[cardHits % Cards.Count];
             int id = swap.Id;
             swap.Initialze(staticCard.card.Id);
             if (staticCard.card.Id == initialId)
@@ -147,8 +146,7 @@ public class Minigame : MonoBehaviour
     {
         if (GoodCards.Count > 0)
         {
-            Card swap;
-            swap = GoodCards[cardHits % GoodCards.Count];
+            Card swap = GoodCards[cardHits % GoodCards.Count];
             int id = swap.Id;
             swap.Initialze(staticCard.card.Id);
             if (staticCard.card.Id == initialId)

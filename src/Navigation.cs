@@ -248,8 +248,7 @@ public class Navigation : MonoBehaviour
         if (Settings.CheckSettingBool(Settings.Setting.ColorCycle))
         {
             // With colour cycling on, each fade-out switches to a random palette.
-            int pl = UnityEngine.Random.Range(0, CGACamera.PalletteCount);
-            CGACam.SetPallette(pl);
+            CGACam.SetPallette(UnityEngine.Random.Range(0, CGACamera.PalletteCount));
         }
     }
 
@@ -346,7 +345,7 @@ public class Navigation : MonoBehaviour
 
         // `GamePlay` keeps the palette shift still; every other scene gets a random speed from 1
         // to 3.
-        if (NextScene != null && NextScene == "GamePlay")
+        if (NextScene == "GamePlay")
         {
             CGACam.ShiftSpeed = 0;
         }
@@ -399,8 +398,8 @@ public class Navigation : MonoBehaviour
         }
 
         // Load next scene
-        AsyncOperation ao2 = SceneManager.LoadSceneAsync(minigame.gameScene, LoadSceneMode.Additive);
-        while (!ao2.isDone)
+        ao = SceneManager.LoadSceneAsync(minigame.gameScene, LoadSceneMode.Additive);
+        while (!ao.isDone)
         {
             yield return null;
         }
@@ -429,8 +428,8 @@ public class Navigation : MonoBehaviour
         OnGameEnd?.Invoke();
 
         // Unload current game
-        AsyncOperation ao2 = SceneManager.UnloadSceneAsync(SceneManager.GetActiveScene(), UnloadSceneOptions.UnloadAllEmbeddedSceneObjects);
-        while (!ao2.isDone)
+        AsyncOperation ao = SceneManager.UnloadSceneAsync(SceneManager.GetActiveScene(), UnloadSceneOptions.UnloadAllEmbeddedSceneObjects);
+        while (!ao.isDone)
         {
             yield return null;
         }

@@ -58,6 +58,5 @@ public class ScreenResizeSentinal : MonoBehaviour
         viewPort.texture = rTex;
         print("resize");
         cr_dispatch = null;
-        yield break;
     }
 }

@@ -322,7 +322,7 @@ public class Settings : MonoBehaviour
                 FileStream file = File.Open(path, FileMode.Open);
                 try
                 {
-                    __instance.settingLookup = ((Dictionary<Setting, float>)bf.Deserialize(file));
+                    __instance.settingLookup = (Dictionary<Setting, float>)bf.Deserialize(file);
                 }
                 catch
                 {
@@ -339,7 +339,7 @@ public class Settings : MonoBehaviour
                 FileStream file = File.Open(path, FileMode.Open);
                 try
                 {
-                    __instance.stringLookup = ((Dictionary<StringSetting, string>)bf.Deserialize(file));
+                    __instance.stringLookup = (Dictionary<StringSetting, string>)bf.Deserialize(file);
                 }
                 catch
                 {
@@ -359,7 +359,7 @@ public class Settings : MonoBehaviour
                 MiniGames.MiniGame[] games = null;
                 try
                 {
-                    games = ((MiniGames.MiniGame[])bf.Deserialize(file));
+                    games = (MiniGames.MiniGame[])bf.Deserialize(file);
                 }
                 catch
                 {
@@ -483,7 +483,7 @@ public class Settings : MonoBehaviour
     /// <summary>
     /// Unlike the other accessors, this one needs an instance. A setting without a default throws.
     /// </summary>
-    public static void IncrementStat(Settings.Setting s, float value = 1)
+    public static void IncrementStat(Setting s, float value = 1)
     {
         __instance.settingLookup[s] += value;
         if (s == Setting.Time)
