@@ -48,8 +48,8 @@ public class Brick : MonoBehaviour
 
 	private void OnTriggerEnter2D(Collider2D c)
 	{
-		var bb = c.GetComponent<PongBall>();
-		if (bb)
+		var ball = c.GetComponent<PongBall>();
+		if (ball)
 		{
 			hits--;
 			// The brick breaks once hits drops below zero, so hits = 2 breaks on the third
@@ -69,7 +69,7 @@ public class Brick : MonoBehaviour
 			else
 			{
 				// The ball is reflected only when the brick survives.
-				bb.Reflect();
+				ball.Reflect();
 				if (colors.Length > hits)
 				{
 					lr.startColor = lr.endColor = colors[hits];

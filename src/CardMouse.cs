@@ -185,11 +185,11 @@ public class CardMouse : MonoBehaviour
 					//get a whole buncha cards to determine which is closest
 					RaycastHit[] hits = new RaycastHit[5];
 					CardStack cs = null;
-					int c = Physics.RaycastNonAlloc(transform.position, transform.TransformDirection(Vector3.forward), hits, Mathf.Infinity, ~0, QueryTriggerInteraction.Ignore);
-					if (c > 0)
+					int hitCount = Physics.RaycastNonAlloc(transform.position, transform.TransformDirection(Vector3.forward), hits, Mathf.Infinity, ~0, QueryTriggerInteraction.Ignore);
+					if (hitCount > 0)
 					{
 						cs = CardStackFromHit(hits[0]);
-						for (int i = 1; i < c; i++)
+						for (int i = 1; i < hitCount; i++)
 						{
 							CardStack q = CardStackFromHit(hits[i]);
 							// A hit on no stack is passed over. The current choice is replaced when

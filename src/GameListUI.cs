@@ -24,14 +24,14 @@ public class GameListUI : MonoBehaviour
             gtb.SetGameId(games.games[0].gameName, 0);
             while (buttonCount < games.GetMaxGamesAvailable())
             {
-                GameToggleButton gg = Instantiate(gtb, 
+                GameToggleButton button = Instantiate(gtb, 
                     gtb.transform.position, Quaternion.identity, gtb.transform.parent);
-                gg.SetGameId(games.games[buttonCount].gameName, buttonCount);
+                button.SetGameId(games.games[buttonCount].gameName, buttonCount);
                 // Each new button sits 100 units below the template per index.
-                gg.transform.localPosition = new Vector3(
-                    gg.transform.localPosition.x,
-                    gg.transform.localPosition.y - buttonCount*100,
-                    gg.transform.localPosition.z);
+                button.transform.localPosition = new Vector3(
+                    button.transform.localPosition.x,
+                    button.transform.localPosition.y - buttonCount*100,
+                    button.transform.localPosition.z);
                 buttonCount++;
             }
         }

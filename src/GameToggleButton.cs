@@ -34,9 +34,9 @@ public class GameToggleButton : MonoBehaviour
     private void KeyCommands_OnModeChange()
     {
         // A bit set in the mask for this game id means disabled; a clear bit shows it as active.
-        bool f = (Mathf.RoundToInt(Settings.CheckSetting(Settings.Setting.MinigameMask)) >> GameId & 1) == 0;
+        bool active = (Mathf.RoundToInt(Settings.CheckSetting(Settings.Setting.MinigameMask)) >> GameId & 1) == 0;
         label.text = Settings.CurrentLanguage().LookUp(GameName) + " "
-            + (f ? Settings.CurrentLanguage().LookUp(Language.Label.IS_ACTIVE) : Settings.CurrentLanguage().LookUp(Language.Label.IS_DISABLED));
+            + (active ? Settings.CurrentLanguage().LookUp(Language.Label.IS_ACTIVE) : Settings.CurrentLanguage().LookUp(Language.Label.IS_DISABLED));
     }
 
     public void SetGameId(Language.Label v, int i)

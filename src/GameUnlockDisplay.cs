@@ -51,10 +51,10 @@ public class GameUnlockDisplay : MonoBehaviour
         if (!runningCheck)
         {
             runningCheck = true;
-            int a = games.GetMaxGamesAvailable();
-            if (a > maxGames)
+            int available = games.GetMaxGamesAvailable();
+            if (available > maxGames)
             {
-                maxGames = a;
+                maxGames = available;
                 yield return new WaitForSeconds(1);
 
                 // Only the newest game, at index maxGames - 1, is named, even when several unlock

@@ -40,9 +40,9 @@ public class LingoButtonUI : MonoBehaviour
     private void setUpLabel()
     {
         // The match is on name, not id.
-        bool f = lingoName == Settings.CurrentLanguage().name;
+        bool current = lingoName == Settings.CurrentLanguage().name;
         label.text = lingoName +" "
-            + (f ? Settings.CurrentLanguage().LookUp(Language.Label.YES) : Settings.CurrentLanguage().LookUp(Language.Label.NO));
+            + (current ? Settings.CurrentLanguage().LookUp(Language.Label.YES) : Settings.CurrentLanguage().LookUp(Language.Label.NO));
     }
 
     public void SetId(string v, int i)

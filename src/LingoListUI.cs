@@ -21,13 +21,13 @@ public class LingoListUI : MonoBehaviour
             gtb.SetId(Settings.Languages()[0].name, 0);
             while (buttonCount < Settings.Languages().Length)
             {
-                LingoButtonUI gg = Instantiate(gtb,
+                LingoButtonUI button = Instantiate(gtb,
                     gtb.transform.position, Quaternion.identity, gtb.transform.parent);
-                gg.SetId(Settings.Languages()[buttonCount].name, buttonCount);
-                gg.transform.localPosition = new Vector3(
-                    gg.transform.localPosition.x,
-                    gg.transform.localPosition.y - buttonCount * 100,
-                    gg.transform.localPosition.z);
+                button.SetId(Settings.Languages()[buttonCount].name, buttonCount);
+                button.transform.localPosition = new Vector3(
+                    button.transform.localPosition.x,
+                    button.transform.localPosition.y - buttonCount * 100,
+                    button.transform.localPosition.z);
                 buttonCount++;
             }
         }

@@ -77,14 +77,14 @@ public class MixUp : MonoBehaviour
     {
         yield return new WaitForSeconds(0.5f);
         c.Flip(true);
-        // cc holds the two cards other than the hidden one; the loop assumes exactly three cards.
-        Card[] cc = new Card[cards.Length-1];
+        // others holds the two cards besides the hidden one; the loop assumes exactly three cards.
+        Card[] others = new Card[cards.Length-1];
         int j = 0;
         for (int i = 0; i < 3; i++)
         {
             if (cards[i] != c)
             {
-                cc[j++] = cards[i];
+                others[j++] = cards[i];
                 cards[i].Hide();
             }
         }
@@ -106,7 +106,7 @@ public class MixUp : MonoBehaviour
                 {
                     OnRequsetFlash();
                 }
-                cc[i % cc.Length].Peek(0f);
+                others[i % others.Length].Peek(0f);
             }
             yield return new WaitForSeconds(0.75f);
             // Swap count is i*2 plus 3 or 4, so 3–4, 5–6, 7–8 and 9–10 across the rounds.

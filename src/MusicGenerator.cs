@@ -15,14 +15,14 @@ public class MusicGenerator : MonoBehaviour {
 	private float shiftPitch = 1f;
 
 	private void OnEnable() {
-		if(pl == null)
-		pl = StartCoroutine(Play());
+		if(cr_play == null)
+		cr_play = StartCoroutine(Play());
 	}
 
 	void OnDisable() {
-		if(pl != null) {
-			StopCoroutine(pl);
-			pl=null;
+		if(cr_play != null) {
+			StopCoroutine(cr_play);
+			cr_play=null;
 		}
 	}
 
@@ -32,7 +32,7 @@ public class MusicGenerator : MonoBehaviour {
 		}
 	}
 	
-	private Coroutine pl;
+	private Coroutine cr_play;
 	IEnumerator Play() {
 		yield return new WaitForSeconds(1f);
 		bool[] playedOnBeat = new bool[playback.Length];

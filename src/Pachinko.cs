@@ -20,7 +20,7 @@ public class Pachinko : MonoBehaviour
 
     PaddleControl paddle;
 
-    float left = 0;
+    float force = 0;
 
     Minigame minigame;
 
@@ -58,7 +58,7 @@ public class Pachinko : MonoBehaviour
         StartCoroutine(Shoot());
 
         // Starts at the middle of the aim range; `Update` overwrites it every frame.
-        left = (AimRange.x + AimRange.y) / 2;
+        force = (AimRange.x + AimRange.y) / 2;
     }
 
     private void OnEnable()
@@ -118,7 +118,7 @@ public class Pachinko : MonoBehaviour
     {
         // Inverted mapping: the paddle at the left edge gives `AimRange.y`. For example, with
         // range (100, 300) and x = 0.25, the force is 100 + 0.75 × 200 = 250.
-        left = AimRange.x + (1 - paddle.NormalizedPosition.x) * (AimRange.y - AimRange.x);
+        force = AimRange.x + (1 - paddle.NormalizedPosition.x) * (AimRange.y - AimRange.x);
         power.localScale = new Vector3(1-paddle.NormalizedPosition.x, 1, 1);
     }
 
@@ -152,7 +152,7 @@ public class Pachinko : MonoBehaviour
                 Rigidbody2D rb = Instantiate(Ball, OriginPos.position + (Vector3)(Random.insideUnitCircle * 0.1f), Quaternion.identity, transform);
                 rb.gameObject.SetActive(true);
                 // Force is scaled by mass so the launch speed does not depend on the ball's mass.
-                rb.AddForce(Vector2.up * left * rb.mass);
+                rb.AddForce(Vector2.up * force * rb.mass);
                 Balls.Add(rb);
                 BallCount--;
                 TextBallsLeft.text = "BALLS REMAINING: " + BallCount;

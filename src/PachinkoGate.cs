@@ -18,11 +18,11 @@ public class PachinkoGate : MonoBehaviour
 
     private void PachinkoGate_OnChange(bool on)
     {
-        bool On = false;
+        bool anyOn = false;
         // The gate opens only once every spinner is off.
-        for (int i = 0; i < spinners.Length; i++) On = On || spinners[i].On;
+        for (int i = 0; i < spinners.Length; i++) anyOn = anyOn || spinners[i].On;
         
-        if (!On) ToggleGate(false);
+        if (!anyOn) ToggleGate(false);
     }
 
     void ToggleGate(bool closed)

@@ -35,7 +35,7 @@ public class Quote : MonoBehaviour {
 		yield return null;
 
 		// Keeps the camera's shift speed so it can be put back once both fades finish.
-		float ShiftSpeed =CGACam.ShiftSpeed;
+		float shiftSpeed =CGACam.ShiftSpeed;
 		if(Settings.CheckSettingBool(Settings.Setting.Flashing))
 			CGACam.ShiftSpeed = 20f;
 		display[0].enableWordWrapping = wrap;
@@ -65,7 +65,7 @@ public class Quote : MonoBehaviour {
 			yield return null;
 			t += Time.deltaTime * speed;
 		}
-		CGACam.ShiftSpeed = ShiftSpeed;
+		CGACam.ShiftSpeed = shiftSpeed;
 		if(OnComplete != null)OnComplete();
 	}
 }

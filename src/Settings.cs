@@ -391,10 +391,10 @@ public class Settings : MonoBehaviour
         if (games.Length == __instance.games.games.Length)
         {
             bool checks = true;
-            List<MiniGames.MiniGame> checkl = new List<MiniGames.MiniGame>(__instance.games.games);
+            List<MiniGames.MiniGame> assetGames = new List<MiniGames.MiniGame>(__instance.games.games);
             for (int i = 0; i < games.Length; i++)
             {
-                checks = checks && checkl.Contains(games[i]);
+                checks = checks && assetGames.Contains(games[i]);
             }
             return checks;
         }
