@@ -5,10 +5,6 @@ public class HelpBox : MonoBehaviour
 {
     [SerializeField]
     private TMP_Text textField;
-    private float f(float x)
-    {
-        return x * 2 + 1;
-    }
 
     /// <summary>
     /// Replaces the text with one option per line, each ending in a newline.
