@@ -78,17 +78,20 @@ public class ArenaEffects : MonoBehaviour
 
     void CardMouse_OnPlace(Card c)
     {
-        if (Settings.CheckSettingBool(Settings.Setting.Flashing)){
-        // A placement uses a milder 0.2 to 0.5 jitter and leaves the background colour alone,
-        // unlike Flash.
-        cam.rezAdjust.x = UnityEngine.Random.Range(.2f, .5f);
-        cam.rezAdjust.y = UnityEngine.Random.Range(.2f, .5f);
-        // The running reset is stopped first, so the timing of the latest flash decides when the
-        // screen returns to normal.
-        if (crResetBg != null)
+        if (Settings.CheckSettingBool(Settings.Setting.Flashing))
         {
-            StopCoroutine(crResetBg);
-        }crResetBg = StartCoroutine(resetBg());}
+            // A placement uses a milder 0.2 to 0.5 jitter and leaves the background colour alone,
+            // unlike Flash.
+            cam.rezAdjust.x = UnityEngine.Random.Range(.2f, .5f);
+            cam.rezAdjust.y = UnityEngine.Random.Range(.2f, .5f);
+            // The running reset is stopped first, so the timing of the latest flash decides when
+            // the screen returns to normal.
+            if (crResetBg != null)
+            {
+                StopCoroutine(crResetBg);
+            }
+            crResetBg = StartCoroutine(resetBg());
+        }
     }
 
     void Brick_OnBreak(Vector2 position)
@@ -122,8 +125,10 @@ public class ArenaEffects : MonoBehaviour
         // Waiting one frame lets the flash colour be drawn once before clearing stops, so later
         // frames smear over it.
         yield return null;
-        if (Settings.CheckSettingBool(Settings.Setting.Flashing)){
-        cam.UnityCamera.clearFlags = CameraClearFlags.Nothing; }
+        if (Settings.CheckSettingBool(Settings.Setting.Flashing))
+        {
+            cam.UnityCamera.clearFlags = CameraClearFlags.Nothing;
+        }
 
         // Unscaled time keeps the 0.1 to 0.125 s jitter running even when timeScale is 0.
         float duration = UnityEngine.Random.Range(.1f, .125f);

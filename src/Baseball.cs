@@ -81,15 +81,16 @@ public class Baseball : MonoBehaviour
         while (strikes < 3)
         {
             if(Balls.Count>0){
-            // Runs backwards so that RemoveAt does not skip the next ball.
-            for (int i = Balls.Count - 1; i >= 0; i--)
-            {
-                if (Balls[i].transform.position.y < -10)
+                // Runs backwards so that RemoveAt does not skip the next ball.
+                for (int i = Balls.Count - 1; i >= 0; i--)
                 {
-                    Destroy(Balls[i].gameObject);
-                    Balls.RemoveAt(i);
+                    if (Balls[i].transform.position.y < -10)
+                    {
+                        Destroy(Balls[i].gameObject);
+                        Balls.RemoveAt(i);
+                    }
                 }
-            }}
+            }
             // Only one ball is in play. A new one is pitched only after the last has fallen below
             // y = -10.
             if (Balls.Count == 0)

@@ -66,6 +66,6 @@ public class SA_Shkapang : MonoBehaviour
         // Settings are saved before the UI returns, so the finished score and best are stored at
         // the end of each game.
         Settings.SaveOptions();
-            UI.SetActive(true);
+        UI.SetActive(true);
     }
 }

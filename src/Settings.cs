@@ -213,8 +213,8 @@ public class Settings : MonoBehaviour
             {
                 settingLookup[Setting.Robot] = 1;
             }
-              // Only added when the key is missing, so a saved value always wins.
-              if (!settingLookup.ContainsKey(Setting.Peek))
+            // Only added when the key is missing, so a saved value always wins.
+            if (!settingLookup.ContainsKey(Setting.Peek))
             {
                 settingLookup[Setting.Peek] = 1;
             }
