@@ -85,10 +85,10 @@ public class CardStack : MonoBehaviour
         // With Peek on, picking up a card from this stack peeks at the card directly beneath it.
         if (c.Stack == this && Settings.CheckSettingBool(Settings.Setting.Peek))
         {
-            int x = cards.IndexOf(c);
-            if (x - 1 >= 0)
+            int index = cards.IndexOf(c);
+            if (index - 1 >= 0)
             {
-                cards[x - 1].Peek();
+                cards[index - 1].Peek();
             }
         }
         

@@ -46,8 +46,8 @@ public class FlappyGame : MonoBehaviour
     IEnumerator Start()
     {
         // The child obstacle serves only as a template, hidden and cloned for each spawn.
-        FlappyObstacle o = GetComponentInChildren<FlappyObstacle>();
-        o.gameObject.SetActive(false);
+        FlappyObstacle template = GetComponentInChildren<FlappyObstacle>();
+        template.gameObject.SetActive(false);
         mini.Card.transform.parent = flapper;
         mini.Card.transform.localPosition = Vector3.zero;
         mini.Card.transform.localScale = Vector3.one;
@@ -61,7 +61,7 @@ public class FlappyGame : MonoBehaviour
         Speed = 1;
         while (true)
         {
-            FlappyObstacle obs = Instantiate(o, transform);
+            FlappyObstacle obs = Instantiate(template, transform);
             obs.transform.Translate(Vector2.up * Random.Range(-2*spread, 2*spread));
             obs.gameObject.SetActive(true);
             if (spread<3)

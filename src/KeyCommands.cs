@@ -331,30 +331,30 @@ public class KeyCommands : MonoBehaviour
     {
         if (level == 1) { return GetGamesOptions(); }
        
-        List<string> o = new List<string>();
+        List<string> options = new List<string>();
         
-        o.Add("[F1] Show/hide this screen");
+        options.Add("[F1] Show/hide this screen");
         for (int i = 0; i < commands.Length; i++)
         {
-            o.Add("["+commands[i].Key.ToString()+"] " + commands[i].Description);
+            options.Add("["+commands[i].Key.ToString()+"] " + commands[i].Description);
         }
-        o.Add("[up/ down]  set ____ speed");
-        return o.ToArray();
+        options.Add("[up/ down]  set ____ speed");
+        return options.ToArray();
     }
 
     private string[] GetGamesOptions ()
     {
-        List<string> o = new List<string>();
+        List<string> options = new List<string>();
 
         for (int i = 0; i < games.GetMaxGamesAvailable(); i++)
         {
             // Game i is listed under F(i+2), matching GameLevelUpdate.
-            o.Add("[F" + (i+2).ToString() + "] " + games.games[i].gameScene + CheckGameBit(i));
+            options.Add("[F" + (i+2).ToString() + "] " + games.games[i].gameScene + CheckGameBit(i));
         }
 
-        o.Add("\n[f1]  GO BACK");
+        options.Add("\n[f1]  GO BACK");
         
-        return o.ToArray();
+        return options.ToArray();
     }
 
     private string CheckGameBit (int i)

@@ -268,13 +268,13 @@ public class MinesGame : MonoBehaviour
             // this loop never ends.
             while (bombs < 10)
             {
-                int a = UnityEngine.Random.Range(0, tiles.GetLength(0));
-                int b = UnityEngine.Random.Range(0, tiles.GetLength(1));
-                if (a != exclude.x || b != exclude.y)
+                int x = UnityEngine.Random.Range(0, tiles.GetLength(0));
+                int y = UnityEngine.Random.Range(0, tiles.GetLength(1));
+                if (x != exclude.x || y != exclude.y)
                 {
-                    if (tiles[a, b].Score < 10)
+                    if (tiles[x, y].Score < 10)
                     {
-                        tiles[a, b].Score = 10;
+                        tiles[x, y].Score = 10;
                         bombs++;
                     }
                 }
