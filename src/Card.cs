@@ -250,7 +250,7 @@ public class Card : MonoBehaviour
 
     public delegate void RejectHandler(string s);
 
-    public class RandomComparer : Object, IComparer<Card>
+    public class RandomComparer : IComparer<Card>
     {
         private readonly Dictionary<Card, float> keys = new Dictionary<Card, float>();
 
@@ -271,7 +271,7 @@ public class Card : MonoBehaviour
         }
     }
 
-    public class StackComparer : Object, IComparer<Card>
+    public class StackComparer : IComparer<Card>
     {
         public int Compare(Card x, Card y)
         {
